@@ -13,19 +13,18 @@ namespace Stone.Common
         /// </summary>
         public static string ReadValue(string key)
         {
-            return ConfigurationManager.AppSettings[key];
+            // The file is opened anew each time, so a value written by WriteValue is read back
+            // at once.
+            KeyValueConfigurationElement setting = Open().AppSettings.Settings[key];
+            return setting == null ? null : setting.Value;
         }
 
         /// <summary>
-        /// Writes a key to the running program's .config file, adding it when missing; the value
-        /// is read back at once by ReadValue.
+        /// Writes a key to the running program's .config file, adding it when missing.
         /// </summary>
         public static void WriteValue(string key, string value)
         {
-            ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-            map.ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-
+            Configuration config = Open();
             if (config.AppSettings.Settings[key] == null)
             {
                 config.AppSettings.Settings.Add(key, value);
@@ -35,7 +34,13 @@ namespace Stone.Common
                 config.AppSettings.Settings[key].Value = value;
             }
             config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
+        }
+
+        private static Configuration Open()
+        {
+            ExeConfigurationFileMap map = new ExeConfigurationFileMap();
+            map.ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            return ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
         }
     }
 }
