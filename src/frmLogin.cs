@@ -85,6 +85,7 @@ namespace Stone.User
             this.t_username.Name = "t_username";
             this.t_username.Size = new System.Drawing.Size(217, 20);
             this.t_username.TabIndex = 10;
+            this.t_username.KeyDown += new System.Windows.Forms.KeyEventHandler(this.t_username_KeyDown);
             // 
             // l_state
             // 

@@ -329,9 +329,9 @@ namespace Stone.User
         {
             string username = MyStrings.GetString(t_username.Text.Trim());
             string usermemo = MyStrings.GetString(t_usermemo.Text.Trim());
-            // The password is trimmed and encrypted before it is stored. An empty password is not
-            // rejected.
-            string passwd = MyStrings.EncryptStr(t_password.Text.Trim());
+            // The password is trimmed; F_UserInfo.Add encrypts it before it is stored. An empty
+            // password is not rejected.
+            string passwd = t_password.Text.Trim();
 
             // Only the name is required; the memo and the password may be empty.
             if (username.Equals(string.Empty))
