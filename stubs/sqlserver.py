@@ -2,9 +2,10 @@
 """Stand-in for Microsoft SQL Server, which can't run here.
 
 It speaks the part of TDS 7.4 that System.Data.SqlClient uses: PRELOGIN (no encryption), LOGIN7
-checked as SQL Server checks a login, SQL batches and RPC sp_executesql with parameters. It serves
-the one database named on its command line and hands each statement to SQLite, in a file that it
-creates from db/schema.sql when the file is missing.
+checked as SQL Server checks a login, SQL batches and RPC sp_executesql with int and nvarchar
+parameters, answering with int and nvarchar columns. It serves the one database named on its
+command line and hands each statement to SQLite, in a file that it creates from db/schema.sql
+when the file is missing.
 
     python3 stubs/sqlserver.py SampleWmsDb [--port 1433] [--user sa] [--password sa] [--file F]
 """
@@ -15,8 +16,8 @@ import socketserver
 import sqlite3
 import struct
 
-SQL_BATCH, RPC, REPLY, ATTENTION, LOGIN7, PRELOGIN = 1, 3, 4, 6, 16, 18
-DONE_MORE, DONE_ERROR, DONE_COUNT, DONE_ATTN = 0x1, 0x2, 0x10, 0x20
+SQL_BATCH, RPC, REPLY, LOGIN7, PRELOGIN = 1, 3, 4, 16, 18
+DONE_ERROR, DONE_COUNT = 0x2, 0x10
 DONE, DONEPROC, DONEINPROC = 0xFD, 0xFE, 0xFF
 PACKET_SIZE = 4096
 SP_EXECUTESQL = 10
@@ -75,48 +76,31 @@ def column_types(db):
     return types
 
 
-def column_kind(declared, values):
-    """int, float, bytes or str with the byte size of ints, from the declared type or else the values."""
-    if "int" in declared:
-        kind = "int"
-    elif re.search("char|text|clob", declared):
-        kind = "str"
-    elif re.search("real|floa|doub|dec|num|money", declared):
-        kind = "float"
-    else:
-        first = next((v for v in values if v is not None), "")
-        kind = {int: "int", float: "float", bytes: "bytes"}.get(type(first), "str")
-    wide = kind == "int" and ("bigint" in declared or any(v is not None and not -2**31 <= int(v) < 2**31 for v in values))
-    return kind, 8 if wide else 4
+def is_int(declared, values):
+    """Whether a column is sent as int: by its declared type, else by its values."""
+    if declared:
+        return "int" in declared
+    return isinstance(next((v for v in values if v is not None), ""), int)
 
 
 def col_metadata(columns):
     out = b"\x81" + struct.pack("<H", len(columns))
-    for name, kind, size in columns:
+    for name, is_int in columns:
         out += struct.pack("<IH", 0, 0x0001)  # user type, flags: nullable
-        if kind == "int":
-            out += bytes([0x26, size])
-        elif kind == "float":
-            out += bytes([0x6D, 8])
-        elif kind == "bytes":
-            out += b"\xA5" + struct.pack("<H", 8000)
-        else:
-            out += b"\xE7" + struct.pack("<H", 8000) + COLLATION
+        out += bytes([0x26, 4]) if is_int else b"\xE7" + struct.pack("<H", 8000) + COLLATION
         out += b_varchar(name)
     return out
 
 
 def row(columns, values):
     out = b"\xD1"
-    for (name, kind, size), value in zip(columns, values):
+    for (name, is_int), value in zip(columns, values):
         if value is None:
-            out += b"\x00" if kind in ("int", "float") else b"\xFF\xFF"
-        elif kind == "int":
-            out += bytes([size]) + int(value).to_bytes(size, "little", signed=True)
-        elif kind == "float":
-            out += b"\x08" + struct.pack("<d", float(value))
+            out += b"\x00" if is_int else b"\xFF\xFF"
+        elif is_int:
+            out += b"\x04" + int(value).to_bytes(4, "little", signed=True)
         else:
-            data = value if kind == "bytes" else str(value).encode("utf-16-le")
+            data = str(value).encode("utf-16-le")
             out += struct.pack("<H", len(data)) + data
     return out
 
@@ -138,38 +122,15 @@ class Reader:
         name = self.take(self.unpack("B") * 2).decode("utf-16-le")
         self.take(1)  # status flags
         kind = self.unpack("B")
-        if kind in (0x26, 0x68, 0x6D):  # INTN, BITN, FLTN
+        if kind == 0x26:  # INTN
             self.take(1)
             size = self.unpack("B")
-            if size == 0:
-                return name, None
-            raw = self.take(size)
-            if kind == 0x6D:
-                return name, struct.unpack("<f" if size == 4 else "<d", raw)[0]
-            return name, int.from_bytes(raw, "little", signed=True)
-        if kind in (0xE7, 0xA7, 0xA5):  # NVARCHAR, VARCHAR, VARBINARY
-            maxlen = self.unpack("H")
-            if kind != 0xA5:
-                self.take(5)  # collation
-            raw = self.plp() if maxlen == 0xFFFF else self.short_value()
-            if raw is None or kind == 0xA5:
-                return name, raw
-            return name, raw.decode("utf-16-le" if kind == 0xE7 else "cp1252")
+            return name, int.from_bytes(self.take(size), "little", signed=True) if size else None
+        if kind == 0xE7:  # NVARCHAR
+            self.take(7)  # maximum length, collation
+            size = self.unpack("H")
+            return name, None if size == 0xFFFF else self.take(size).decode("utf-16-le")
         raise ValueError("parameter type 0x%02X is not supported" % kind)
-
-    def short_value(self):
-        size = self.unpack("H")
-        return None if size == 0xFFFF else self.take(size)
-
-    def plp(self):
-        if self.unpack("Q") == 0xFFFFFFFFFFFFFFFF:
-            return None
-        data = b""
-        size = self.unpack("I")
-        while size:
-            data += self.take(size)
-            size = self.unpack("I")
-        return data
 
 
 class Session(socketserver.BaseRequestHandler):
@@ -188,8 +149,6 @@ class Session(socketserver.BaseRequestHandler):
                 self.send(self.execute(data[start:].decode("utf-16-le"), {}, DONE))
             elif kind == RPC and self.db:
                 self.send(self.rpc(data))
-            elif kind == ATTENTION:
-                self.send(done(DONE_ATTN))
             else:
                 break
         if self.db:
@@ -277,7 +236,7 @@ class Session(socketserver.BaseRequestHandler):
                 return done(DONE_COUNT if count >= 0 else 0, max(count, 0), kind)
             rows = cursor.fetchall()
             types = column_types(self.db)
-            columns = [(d[0],) + column_kind(types.get(d[0].lower(), ""), [r[i] for r in rows])
+            columns = [(d[0], is_int(types.get(d[0].lower(), ""), [r[i] for r in rows]))
                        for i, d in enumerate(cursor.description)]
             return col_metadata(columns) + b"".join(row(columns, r) for r in rows) + done(DONE_COUNT, len(rows), kind)
         except sqlite3.Error as e:
