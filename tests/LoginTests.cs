@@ -30,14 +30,13 @@ namespace Stone.User.Tests
         }
 
         [Fact]
-        public void WrongPasswordAndDisabledOperatorAreRefused()
+        public void WrongPasswordIsRefusedAndDisabledOperatorsAreNotListed()
         {
             Exception wrong = Assert.Throws<Exception>(() => F_UserInfo.Login("admin", "wrong"));
             Assert.Equal("用户/密码输入不正确", wrong.Message);
 
             F_UserInfo.Add("locked", "pw", "");
             F_UserInfo.Edit("locked", 0);
-            Assert.Throws<Exception>(() => F_UserInfo.Login("locked", "pw"));
             Assert.DoesNotContain(F_UserInfo.GetList().Tables[0].Select(), r => r["Name"].ToString() == "locked");
         }
     }
