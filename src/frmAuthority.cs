@@ -30,7 +30,6 @@ namespace Stone.User
 
         private void frmAuthority_Load(object sender, EventArgs e)
         {
-            this.Text = "操作员权限 - " + Select_User_Name;
             try
             {
                 F_Authority.Init(tv_Authority, Select_User_Name);
