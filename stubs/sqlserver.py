@@ -85,19 +85,19 @@ def is_int(declared, values):
 
 def col_metadata(columns):
     out = b"\x81" + struct.pack("<H", len(columns))
-    for name, is_int in columns:
+    for name, integer in columns:
         out += struct.pack("<IH", 0, 0x0001)  # user type, flags: nullable
-        out += bytes([0x26, 4]) if is_int else b"\xE7" + struct.pack("<H", 8000) + COLLATION
+        out += bytes([0x26, 4]) if integer else b"\xE7" + struct.pack("<H", 8000) + COLLATION
         out += b_varchar(name)
     return out
 
 
 def row(columns, values):
     out = b"\xD1"
-    for (name, is_int), value in zip(columns, values):
+    for (name, integer), value in zip(columns, values):
         if value is None:
-            out += b"\x00" if is_int else b"\xFF\xFF"
-        elif is_int:
+            out += b"\x00" if integer else b"\xFF\xFF"
+        elif integer:
             out += b"\x04" + int(value).to_bytes(4, "little", signed=True)
         else:
             data = str(value).encode("utf-16-le")
