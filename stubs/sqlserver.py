@@ -58,7 +58,9 @@ def create_database(path):
     """Runs db/schema.sql, batch by batch, with its identity columns and N'' literals made SQLite's."""
     with open(SCHEMA, encoding="utf-8") as f:
         script = f.read()
-    script = re.sub(r"\bint\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)", "INTEGER", script, flags=re.I)
+    # AUTOINCREMENT: like an identity, a deleted row's ID is never handed out again.
+    script = re.sub(r"\bint\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT",
+                    script, flags=re.I)
     script = re.sub(r"\bN'", "'", script)
     db = sqlite3.connect(path)
     for batch in re.split(r"^\s*GO\s*$", script, flags=re.I | re.M):
