@@ -416,13 +416,13 @@ namespace Stone.User
                 if (lst_User.SelectedItems.Count > 0)
                 {
                     string Select_User_Name = lst_User.SelectedItems[0].Text.Trim();
-                    frmAuthority ausw = new frmAuthority();
+                    frmAuthority authority = new frmAuthority();
                     // This must be set before ShowDialog, which blocks until the dialog closes.
-                    ausw.Select_User_Name = Select_User_Name;
-                    ausw.ShowDialog();
+                    authority.Select_User_Name = Select_User_Name;
+                    authority.ShowDialog();
                     // A form shown with ShowDialog is not disposed when it closes, so it is
                     // disposed here.
-                    ausw.Dispose();
+                    authority.Dispose();
                 }
                 else
                 {
