@@ -59,7 +59,7 @@ namespace Stone.User
             base.Dispose(disposing);
         }
 
-        #region MyCode
+        #region 窗口设计
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -208,7 +208,7 @@ namespace Stone.User
         }
         #endregion
 
-        #region 窗口设计
+        #region MyCode
         private void FLogin_Load(object sender, EventArgs e)
         {
             this.Text =MyAppconfig.ReadValue("Title");
